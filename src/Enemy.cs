@@ -107,9 +107,8 @@ public abstract class Enemy : MonoBehaviour
         {
             currentHealth -= damage;
 
-            // Health of exactly zero does not trigger death. With maxHealth 3 and damage 1, it
-            // takes four hits.
-            if (currentHealth < 0)
+            // Dies when health reaches zero. With maxHealth 3 and damage 1, it takes three hits.
+            if (currentHealth <= 0)
             {
                 EnemyDeath();
             }
