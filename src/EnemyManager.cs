@@ -242,8 +242,8 @@ public class EnemyManager : MonoBehaviour
     //Difficulty
     public void DifficultyIncrease(int newDC)
     {
-        // Adds difficultyChangeToSpawnFreq to the minimal wait. Example: 4 s becomes 4.1 s.
-        SetSpawnFrequencyRelative(true, difficultyChangeToSpawnFreq);
+        // Takes difficultyChangeToSpawnFreq off the minimal wait. Example: 4 s becomes 3.9 s.
+        SetSpawnFrequencyRelative(true, -difficultyChangeToSpawnFreq);
         // The spawn animation shortens geometrically: 2 s, 1.8 s, 1.62 s at factor 0.9.
         spawnAnimationDuration *= difficultySpawnAnimationFactor;
 
