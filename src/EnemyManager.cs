@@ -77,6 +77,7 @@ public class EnemyManager : MonoBehaviour
     [SerializeField]
     GameObject spawnAnimationPrefab;
     bool isSpawning = false;
+    IEnumerator spawnCycle;
     [SerializeField]
     float spawnAnimationDuration = 2f;
 
@@ -102,7 +103,8 @@ public class EnemyManager : MonoBehaviour
     {
         isSpawning = true;
 
-        StartCoroutine(SpawnCycle());
+        spawnCycle = SpawnCycle();
+        StartCoroutine(spawnCycle);
     }
 
     public void StopSpawning()
@@ -111,7 +113,7 @@ public class EnemyManager : MonoBehaviour
         {
             isSpawning = false;
 
-            StopCoroutine(SpawnCycle());
+            StopCoroutine(spawnCycle);
         }
         else
         {

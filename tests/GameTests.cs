@@ -81,6 +81,15 @@ public class GameTests
         int count = Object.FindObjectsOfType<Enemy>().Length;
         Scene.Run(10f);
         Assert.Equal(count, Object.FindObjectsOfType<Enemy>().Length);
+
+        // A stop and start within one wait leaves one spawn cycle, which spawns again at 5 and 9 s.
+        Scene.Clear();
+        Example.BuildScene();
+        Narrow(30, 0, 0);
+        Scene.Run(1f);
+        EnemyManager.Instance.StopSpawning();
+        EnemyManager.Instance.StartSpawning();
+        Assert.Equal(2, SpawnTimes(8.5f).Count);
     }
 
     [Fact]
