@@ -131,10 +131,14 @@ public class EnemyShooting : Enemy
 
     IEnumerator ShootingCycle()
     {
-        // Fires right after the initial wait, then after each random cooldown. The cycle stops for
-        // good if it is frozen at a check.
-        while(!isFrozen)
+        // Fires right after the initial wait, then after each random cooldown. It holds fire while
+        // frozen and goes on once it thaws.
+        while(true)
         {
+            while(isFrozen)
+            {
+                yield return null;
+            }
             allowedToShoot = false;
             Shoot();
             float cooldown = Random.Range(shootingMinWait, shootingMaxWait);

@@ -170,6 +170,18 @@ public class GameTests
         Assert.Equal(4, corners.Take(4).Distinct().Count());
         Assert.Equal(corners[0], corners[4]);
         Assert.True(shots.Count >= 15);
+
+        // Frozen past the end of a cooldown, it holds fire, then fires again once it thaws.
+        typeof(Enemy).GetMethod("FreezeEnemyTemporary", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(shooter.GetComponent<Enemy>(), new object[] { 4f });
+        int held = shots.Count;
+        for (int i = 0; i < 200; i++)
+        {
+            Scene.Step();
+            shots.UnionWith(Object.FindObjectsOfType<ProjectileEnemy>());
+        }
+        Assert.Equal(held, shots.Count);
+        Scene.Run(0.1f);
+        Assert.Contains(Object.FindObjectsOfType<ProjectileEnemy>(), p => !shots.Contains(p));
     }
 
     [Fact]
