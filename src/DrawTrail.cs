@@ -54,9 +54,12 @@ public class DrawTrail : MonoBehaviour
 
             background.SetFloat("_PositionX", hit.textureCoord.x);
             background.SetFloat("_PositionY", hit.textureCoord.y);
-            // Blits the texture onto itself through the trail material, so each frame builds on
-            // the previous frame's trail.
-            Graphics.Blit(trailTexture, trailTexture, trail);
+            // Blits the texture through the trail material into a temporary one and copies that
+            // back, so each frame builds on the previous frame's trail.
+            RenderTexture temp = RenderTexture.GetTemporary(trailTexture.width, trailTexture.height, 0);
+            Graphics.Blit(trailTexture, temp, trail);
+            Graphics.Blit(temp, trailTexture);
+            RenderTexture.ReleaseTemporary(temp);
         }
     }
 

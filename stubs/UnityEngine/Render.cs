@@ -19,7 +19,20 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
+        public int width, height;
+
         public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public static RenderTexture GetTemporary(int width, int height, int depth)
+        {
+            return new RenderTexture(width, height, depth);
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
         {
         }
     }
@@ -73,7 +86,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest, Material mat)
+        public static void Blit(Texture source, RenderTexture dest, Material mat = null)
         {
         }
     }
