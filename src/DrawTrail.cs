@@ -63,6 +63,13 @@ public class DrawTrail : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // Releases the texture and material that Start created.
+        Destroy(trailTexture);
+        Destroy(trail);
+    }
+
     void OnGUI()
     {
     }

@@ -35,6 +35,12 @@ public class ProjectileEnemy : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // The material copy taken in Start is this projectile's own.
+        Destroy(mat);
+    }
+
     public void SetMoveDir(Vector3 moveDirection)
     {
         moveDir = moveDirection;

@@ -29,7 +29,8 @@ namespace UnityEngine
             for (int i = (int)(seconds / Time.deltaTime + 0.5f); i > 0; i--) { Step(); }
         }
 
-        // One frame: Awake, Start, FixedUpdate, Update, due coroutines, LateUpdate, due destroys.
+        // One frame: Awake, Start, FixedUpdate, Update, due coroutines, LateUpdate, due destroys with
+        // their OnDestroy.
         public static void Step()
         {
             Time.time = ++frameCount * Time.deltaTime;
@@ -150,6 +151,7 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 objects.Remove(g);
+                foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().Where(b => b.awoken)) { Send(b, "OnDestroy"); }
                 foreach (Component c in g.components) { c.destroyed = true; }
                 foreach (Transform child in g.transform.children) { Kill(child.gameObject); }
             }
